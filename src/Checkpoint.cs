@@ -328,7 +328,7 @@ public class Checkpoint : MonoBehaviour
 			{
 				if(!requirePlayerToLand)
 				{
-
+					Pass();
 				}
 			}
 		}
@@ -336,6 +336,32 @@ public class Checkpoint : MonoBehaviour
 
 	protected void OnStay(Collider col)
 	{
-	
+		if(state && requirePlayerToLand && col.tag == "PLAYER")
+		{
+			foreach(EVP.WheelData wheelData in col.GetComponent<EVP.VehicleController>().wheelData)
+			{
+				if(!wheelData.wheel.wheelCollider.isGrounded)
+				{
+					return;
+				}
+			}
+
+			Pass();
+		}
+	}
+
+	/// <summary>
+	/// The player passes this checkpoint: it goes off and the next one becomes current. Passing
+	/// the last one ends the level.
+	/// </summary>
+	private void Pass()
+	{
+		state = false;
+		current = next;
+
+		if(next == null)
+		{
+			StartCoroutine(EndLevel());
+		}
 	}
 }

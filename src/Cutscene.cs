@@ -24,7 +24,7 @@ public class Cutscene : MonoBehaviour
 		}
 		else
 		{
-
+			player = GameObject.FindWithTag("PLAYER");
 		}
 
 		if(GameCamera.main != null)

@@ -67,7 +67,7 @@ namespace RENNOVIA {
 			bakedData = new SplineResult[steps];	// Make a new baked data array
 			float pos = from;
 			int index = 0;
-			while (pos < to) {			    	
+			while (index < steps - 1) {
 				bakedData[index] = Evaluate (pos);	// Write to baked data
 				index++;
 				pos += step;
@@ -294,6 +294,9 @@ namespace RENNOVIA {
 
 			// Get the point section
 			int pointIndex = GetPointIndex (percent);
+			if (percent >= 1.0f) {
+				pointIndex = points.Length - 2;
+			}
 			
 			float localStepLength = (1.0f / (points.Length - 1f));
 			float localPercent = Mathf.Clamp01 ((percent - (pointIndex * localStepLength)) / localStepLength);

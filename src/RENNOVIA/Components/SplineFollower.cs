@@ -154,7 +154,7 @@ namespace RENNOVIA.Components
                         else
                         {
                             dir = 1;
-                            currentPercent = minTarget - currentPercent;
+                            currentPercent = minTarget;
                             targetPoint = computer.Evaluate(minTarget, path).position;
                         }
 
