@@ -186,6 +186,9 @@ public class SplineTests : EngineTest
 		Vector3[] normals = mesh.normals;
 		mesh.RecalculateNormals();
 		Assert.All(normals.Zip(mesh.normals, Vector3.Dot), dot => Assert.True(dot > 0.5f));
+		tube.GetComponent<SplineComputer>().spline.SetControlPoint(1, C);
+		tube.Rebuild();
+		Assert.InRange(mesh.vertices.Max(v => v.z), 10f, 11f);
 
 		Action[] changes =
 		{

@@ -118,11 +118,6 @@ namespace UnityEngine
 				}
 				return instance;
 			}
-			set
-			{
-				instance = value;
-				sharedMaterial = value;
-			}
 		}
 	}
 

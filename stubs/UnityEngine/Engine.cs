@@ -17,7 +17,7 @@ namespace UnityEngine
 		/// Builders of the scenes by build index, run by Application.LoadLevel.
 		/// </summary>
 		public static List<Action> scenes = new List<Action>();
-		public static int frameCount;
+		internal static int frameCount;
 
 		/// <summary>
 		/// One frame of the given length: time advances, then Start of new behaviours, FixedUpdate,
@@ -111,7 +111,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		E,
 		N,
 		R,
