@@ -234,6 +234,8 @@ public class SplineTests : EngineTest
 		stretch.sourceMesh = new Mesh();
 		stretch.sourceMesh.vertices = new Vector3[] { new Vector3(-0.5f, 0f, 0f), new Vector3(0.5f, 0f, 0f), new Vector3(-0.5f, 0f, 1f), new Vector3(0.5f, 0f, 1f) };
 		stretch.sourceMesh.triangles = new int[] { 0, 2, 1, 1, 2, 3 };
+		stretch.sourceMesh.normals = new Vector3[] { -Vector3.up, -Vector3.up, -Vector3.up, -Vector3.up };
+		stretch.color = new Color(0.7f, 0.3f, 0.1f, 1f);
 		stretch.repeat = 2;
 		stretch.spacing = 0.5f;
 		stretch.recalculateNormals = true;
@@ -244,11 +246,23 @@ public class SplineTests : EngineTest
 		Assert.Equal(new Vector3[] { new Vector3(0f, 0f, 0.5f), new Vector3(2.5f, 0f, 0.5f), new Vector3(5f, 0f, 0.5f), new Vector3(7.5f, 0f, 0.5f) },
 			new Vector3[] { vertices[0], vertices[2], vertices[4], vertices[6] });
 		Assert.All(stretch.mesh.normals, n => Assert.Equal(Vector3.up, n));
+		Assert.All(stretch.mesh.colors, c => Assert.Equal(stretch.color, c));
 
 		stretch.axis = StretchMesh.Axis.X;
 		Engine.Frame(0.02f);
 		Assert.Equal(new Vector3(2.5f, 0f, 0f), stretch.mesh.vertices[1]);
 		Assert.Equal(new Vector3(0f, 0f, 1f), stretch.mesh.vertices[2]);
+		Assert.All(stretch.mesh.normals, n => Assert.Equal(Vector3.up, n));
+
+		stretch.multithreaded = true;
+		for(int i = 0; i < 200 && stretch.mesh.vertices.Max(v => v.z) < 1.5f; i++)
+		{
+			stretch.width += 0.05f;
+			Engine.Frame(0.02f);
+			Thread.Sleep(5);
+		}
+		stretch.multithreaded = false;
+		Assert.InRange(stretch.mesh.vertices.Max(v => v.z), 1.5f, 3f);
 		Assert.All(stretch.mesh.normals, n => Assert.Equal(Vector3.up, n));
 	}
 }

@@ -99,6 +99,7 @@ namespace RENNOVIA.Components {
 			}
 
 			// Setup the mesh utility
+			meshUtility.color = color;
 			meshUtility.size = width;
 			meshUtility.backwardProgress = backwardProgress;
 			meshUtility.forwardProgress = forwardProgress;
@@ -172,6 +173,10 @@ namespace RENNOVIA.Components {
 
 					// Write mesh to the unity mesh
 					tsMesh.WriteMesh (ref mesh);
+
+					if (recalculateNormals) {
+						mesh.RecalculateNormals ();
+					}
 					
 					// Update mesh
 					if (filter != null) {
