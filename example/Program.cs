@@ -125,7 +125,7 @@ static class Program
 		Console.WriteLine("Follower half a second later at {0}; tube with 6 sides has {1} vertices", follower.transform.position, tube.mesh.vertices.Length);
 
 		gas.OnPointerDown(new PointerEventData());
-		Drive(1f);
+		Drive(1.5f);
 		gas.OnPointerUp(new PointerEventData());
 		Console.WriteLine("Last checkpoint passed, current {0}", Checkpoint.current == null ? "none" : Checkpoint.current.gameObject.name);
 		for(int i = 0; i < 4; i++)

@@ -182,7 +182,7 @@ public class PlayerInput : MonoBehaviour
 			{
 				if(air == false)
 				{
-					if(capturedPos.Count > 0 && Vector3.Distance(transform.position, capturedPos[0]) < 1.5f)
+					if(capturedPos.Count > 0 && Vector3.Distance(transform.position, capturedPos[capturedPos.Count - 1]) < 1.5f)
 					{
 						return;
 					}

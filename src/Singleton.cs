@@ -15,8 +15,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // Once any instance of T is destroyed, Instance returns null from then on, so late
-            // access during shutdown does not create a new object.
+            // Once the application quits, Instance returns null from then on, so late access
+            // during shutdown does not create a new object.
             if (applicationIsQuitting)
             {
                 return null;
@@ -55,7 +55,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     }
 
 
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
     }

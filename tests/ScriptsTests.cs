@@ -219,7 +219,7 @@ public class ScriptsTests : EngineTest
 	}
 
 	[Fact]
-	public void SingletonMakesAKeptObjectWhenNoneIsInTheSceneAndIsNullOnceDestroyed()
+	public void SingletonMakesAKeptObjectWhenNoneIsInTheSceneAndIsNullOnceTheApplicationQuits()
 	{
 		MadeSingleton made = MadeSingleton.Instance;
 		Assert.Equal("[S] MadeSingleton", made.gameObject.name);
@@ -227,7 +227,8 @@ public class ScriptsTests : EngineTest
 		Application.LoadLevel(0);
 		Assert.Same(made, MadeSingleton.Instance);
 
-		Object.Destroy(made.gameObject);
+		Engine.Frame(0.02f);
+		Application.Quit();
 		Assert.True(MadeSingleton.Instance == null);
 	}
 
@@ -236,6 +237,9 @@ public class ScriptsTests : EngineTest
 	{
 		SceneSingleton one = new GameObject().AddComponent<SceneSingleton>();
 		Assert.Same(one, SceneSingleton.Instance);
+		Engine.scenes.Add(() => { });
+		Application.LoadLevel(0);
+		Assert.False(SceneSingleton.Instance == null);
 
 		new GameObject().AddComponent<TwinSingleton>();
 		new GameObject().AddComponent<TwinSingleton>();

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using RENNOVIA;
 using RENNOVIA.Components;
 using UnityEngine;
@@ -56,6 +58,9 @@ public class SplineTests : EngineTest
 		Near(spline.Evaluate(0.5f).position, spline.EvaluateBaked(0.5f).position);
 		Near(C + Vector3.right * 10f, spline.EvaluateBaked(1f).position);
 		Near(new Vector3(10f, 0f, 5f), spline.Evaluate(spline.Project(new Vector3(12f, 0f, 5f), 1f)).position);
+		Task<float> fine = Task.Run(() => spline.Project(new Vector3(12f, 0f, 5f), 2f));
+		Assert.True(fine.Wait(1000));
+		Near(new Vector3(10f, 0f, 5f), spline.Evaluate(fine.Result).position);
 		spline.ClearBakedData();
 		Assert.False(spline.hasBakedData);
 		Assert.Equal(20f, Line(Spline.SplineType.Linear, A, B, C).ApproximateLength(0f, 1f, 1f), 3);
@@ -107,6 +112,11 @@ public class SplineTests : EngineTest
 		Assert.Equal(B, stop.transform.position);
 		Near(new Vector3(1f, 0f, 0f), loop.transform.position);
 		Near(new Vector3(8f, 0f, 0f), pingPong.transform.position, 0.3f);
+		Engine.Frame(0f);
+		Assert.Equal(B, stop.transform.position);
+		loop.direction = 0;
+		Assert.True(Task.Run(() => Engine.Frame(0.5f)).Wait(1000));
+		Near(new Vector3(1f, 0f, 0f), loop.transform.position);
 		float lowest = 10f;
 		for(int i = 0; i < 20; i++)
 		{
@@ -207,6 +217,16 @@ public class SplineTests : EngineTest
 	}
 
 	[Fact]
+	public void TubeKeepsTheComputerAssignedToIt()
+	{
+		SplineComputer road = Add<SplineComputer>("Road");
+		TubeGenerator tube = Add<TubeGenerator>("Pipe");
+		tube.computer = road;
+		Activate(road, tube);
+		Assert.Same(road, tube.computer);
+	}
+
+	[Fact]
 	public void TubeInLocalSpaceGoesThroughItsTransformAlsoWhenBuiltOnItsThread()
 	{
 		TubeGenerator tube = Tube();
@@ -222,7 +242,9 @@ public class SplineTests : EngineTest
 			Engine.Frame(0.02f);
 			Thread.Sleep(5);
 		}
-		tube.multithreaded = false;
+		Thread thread = (Thread)typeof(SplineMeshGeneration).GetField("buildThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tube);
+		tube.gameObject.SetActive(false);
+		Assert.True(thread.Join(1000));
 		Assert.InRange(tube.mesh.vertices.Max(v => v.y), 6.5f, 8f);
 	}
 

@@ -192,7 +192,7 @@ namespace RENNOVIA {
 			float smallestValue = 0.0f;
 			float smallestDist = Vector3.Distance (point, EvaluatePosition(smallestValue));
 
-			float step = (1.0f - precision * resolution) / (float)points.Length;
+			float step = (1.0f - precision * Mathf.Clamp01 (resolution)) / (float)points.Length;
 
 			float progress = step;
 			while (Mathf.Approximately (progress, 1.0f) == false) {

@@ -89,7 +89,7 @@ namespace UnityEngine
 			return GameObject.scene.SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray();
 		}
 
-		static void Send(string message)
+		internal static void Send(string message)
 		{
 			foreach(Behaviour b in Live())
 			{
@@ -169,7 +169,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Quit and OpenURL are recorded for the host to read.
+	/// Quit and OpenURL are recorded for the host to read; Quit also sends OnApplicationQuit.
 	/// </summary>
 	public static class Application
 	{
@@ -185,6 +185,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			quitCalled = true;
+			Engine.Send("OnApplicationQuit");
 		}
 
 		public static void OpenURL(string url)

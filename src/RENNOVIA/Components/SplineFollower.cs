@@ -104,7 +104,7 @@ namespace RENNOVIA.Components
             currentPercent = Mathf.Clamp(currentPercent, minTarget, maxTarget);
 
             // Step until at least distance is covered. The overshoot is undone after the loop.
-            while (moved < distance)
+            while (moved < distance && dir != 0)
             {
                 oldResult = currentResult;
                 currentPercent += moveStep * dir;
@@ -170,7 +170,7 @@ namespace RENNOVIA.Components
             float overMove = moved - distance;
             float osubPercent = 0f;
             if (odist > 0f) osubPercent = overMove / odist;
-            else osubPercent = 1f;
+            else osubPercent = 0f;
             // Go back the distance.
             currentPercent -= moveStep * dir * osubPercent;
             // Lerp everything.

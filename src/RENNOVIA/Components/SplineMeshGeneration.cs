@@ -83,8 +83,14 @@ namespace RENNOVIA.Components {
             SetupComponents();
         }
 
+        // The build thread runs only while it is the current one, so disabling or destroying ends it
+        void OnDisable() {
+            buildThread = null;
+        }
+
         protected void SetupComponents() {
-            computer = GetComponent<SplineComputer>();
+            if (computer == null)
+                computer = GetComponent<SplineComputer>();
             if (computer == null)
                 computer = gameObject.AddComponent<SplineComputer>();
 

@@ -45,6 +45,8 @@ namespace RENNOVIA.Components {
 		private int lastRepeat = 1;
 		private bool lastRecalculate = false;
 		private Mesh lastMesh;
+		// Unity's mesh can be read only on the main thread, so Update copies the source for the build thread
+		private TS_Mesh threadSourceMesh;
 
 
 		/// <summary>
@@ -81,6 +83,7 @@ namespace RENNOVIA.Components {
 			}
 			if (lastMesh != sourceMesh) {
 				lastMesh = sourceMesh;
+				threadSourceMesh = sourceMesh != null ? new TS_Mesh(sourceMesh) : null;
 				rebuild = true;
 			}
 			if (lastRecalculate != recalculateNormals) {
@@ -107,8 +110,8 @@ namespace RENNOVIA.Components {
 			meshUtility.offset = offset;
 			meshUtility.resolution = resolution;
 			
-			// Make a TS_Mesh from the sourceMesh
-			TS_Mesh sourceMeshTS = new TS_Mesh(sourceMesh);
+			// Make a TS_Mesh from the sourceMesh, or take the copy Update made when on the build thread
+			TS_Mesh sourceMeshTS = System.Threading.Thread.CurrentThread == mainThread ? new TS_Mesh(sourceMesh) : threadSourceMesh;
 
 			// Generate spline data
 			computer.spline.BakeData(resolution);
@@ -165,14 +168,17 @@ namespace RENNOVIA.Components {
 				}
 
 				if (tsMesh.hasUpdate) {
+					// Take it and make a new tsMesh at once, so the thread never builds into the one read here
+					TS_Mesh builtMesh = tsMesh;
+					tsMesh = new TS_Mesh();
 
 					// If control points are in local space transform the mesh to global space since its calculated localy
 					if (computer.space == Kernel.Space.Local) {
-						MeshGenUtility.TransformMesh (ref tsMesh, transform);
+						MeshGenUtility.TransformMesh (ref builtMesh, transform);
 					}	
 
 					// Write mesh to the unity mesh
-					tsMesh.WriteMesh (ref mesh);
+					builtMesh.WriteMesh (ref mesh);
 
 					if (recalculateNormals) {
 						mesh.RecalculateNormals ();
@@ -185,9 +191,6 @@ namespace RENNOVIA.Components {
 
 					// Release the thread so it can continue
 					holdThread = false;
-
-					// Make a new tsMesh now when its assigned
-					tsMesh = new TS_Mesh();
 				}
 			}
 			else {
@@ -218,7 +221,7 @@ namespace RENNOVIA.Components {
 		}
 
 		private void BuildMeshThread () {
-			while (multithreaded) {
+			while (multithreaded && buildThread == System.Threading.Thread.CurrentThread) {
 				if (rebuild || update) {
 
 					// just start building if there is no tsMesh waiting, might be overkill but has to be safe

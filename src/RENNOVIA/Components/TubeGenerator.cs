@@ -130,13 +130,17 @@ namespace RENNOVIA.Components {
 				
 				// if a new TS_mesh is ready to be converted over..
 				if (tsMesh.hasUpdate) {
+					// Take it and make a new tsMesh at once, so the thread never builds into the one read here
+					TS_Mesh builtMesh = tsMesh;
+					tsMesh = new TS_Mesh();
+
 					// If control points are in local space transform the mesh to global space since its calculated localy
 					if (computer.space == Kernel.Space.Local) {
-						MeshGenUtility.TransformMesh (ref tsMesh, transform);
+						MeshGenUtility.TransformMesh (ref builtMesh, transform);
 					}	
 					
 					// Write mesh to the unity mesh
-					tsMesh.WriteMesh (ref mesh);	// Update mesh		
+					builtMesh.WriteMesh (ref mesh);	// Update mesh		
 					
 					// Update mesh
 					if (filter != null) {
@@ -145,9 +149,6 @@ namespace RENNOVIA.Components {
 					
 					// Release the thread so it can continue
 					holdThread = false;
-					
-					// Make a new tsMesh now when its assigned
-					tsMesh = new TS_Mesh();
 				}
 			}
 			else {
@@ -183,7 +184,7 @@ namespace RENNOVIA.Components {
 		/// Build mesh algorithm running in a thread
 		/// </summary>
 		private void BuildMeshThread () {
-			while (multithreaded) {
+			while (multithreaded && buildThread == System.Threading.Thread.CurrentThread) {
 				if (rebuild || update) {
 					
 					// just start building if there is no tsMesh waiting, might be overkill but has to be safe
