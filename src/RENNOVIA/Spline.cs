@@ -61,7 +61,7 @@ namespace RENNOVIA {
 		/// <param name="to">To.</param>
 		public void BakeData (float from, float to, float resolution) {
 			// Get move step
-			float step = (1.0f - precision) / (float)points.Length / resolution;
+			float step = (1.0f - precision) / points.Length / resolution;
 			// Calculate the amount of steps
 			int steps = Mathf.CeilToInt (Mathf.Abs(to - from) / step) + 1;
 			bakedData = new SplineResult[steps];	// Make a new baked data array
@@ -162,7 +162,7 @@ namespace RENNOVIA {
 		public float ApproximateLength( float from, float to, float resolution ) {
 
 			// calc number of steps to take
-			float step = (1.0f - precision) / (float)points.Length / resolution;	
+			float step = (1.0f - precision) / points.Length / resolution;	
 			
 			// Iterate from point to point
 			float prevPoint = from;
@@ -192,7 +192,7 @@ namespace RENNOVIA {
 			float smallestValue = 0.0f;
 			float smallestDist = Vector3.Distance (point, EvaluatePosition(smallestValue));
 
-			float step = (1.0f - precision * Mathf.Clamp01 (resolution)) / (float)points.Length;
+			float step = (1.0f - precision * Mathf.Clamp01 (resolution)) / points.Length;
 
 			float progress = step;
 			while (Mathf.Approximately (progress, 1.0f) == false) {
@@ -386,7 +386,7 @@ namespace RENNOVIA {
 			}
 
 			// Calculate point direction
-			float precisionStep = (1.0f - precision) / (float)points.Length;
+			float precisionStep = (1.0f - precision) / points.Length;
 			if (percent < 1.0f - precisionStep) {
 				float p = Mathf.Clamp01 (percent + precisionStep);
 				result.direction = EvaluatePosition (p) - result.position;

@@ -51,7 +51,7 @@ namespace RENNOVIA.Components {
                 // Precision must stay below 1, or this divides by zero; precision 0.9 gives 10
                 // samples per point.
                 var doneSum = 1 / (1f - computer.spline.precision);
-                var pointCount = doneSum * (float)computer.spline.points.Length;
+                var pointCount = doneSum * computer.spline.points.Length;
                 // With 10 samples per point, 4 points, 0.7 trimmed and resolution 1: ceil(28) + 1
                 // = 29. The extra one closes the last segment.
                 return Mathf.CeilToInt(pointCount * trimmedPercent * resolution) + 1;

@@ -29,7 +29,7 @@ namespace RENNOVIA.Components {
 				if (computer.spline.points.Length == 0) {
 					return 0.0f;
 				}
-				return (1.0f - computer.spline.precision * Mathf.Clamp01 (resolution)) / (float)computer.spline.points.Length;
+				return (1.0f - computer.spline.precision * Mathf.Clamp01 (resolution)) / computer.spline.points.Length;
 			}
 			set {}
 		}
