@@ -50,11 +50,11 @@ namespace RENNOVIA.Components {
             get {
                 // Precision must stay below 1, or this divides by zero; precision 0.9 gives 10
                 // samples per point.
-                var doneSum = 1 / (1f - computer.spline.precision);
-                var pointCount = doneSum * computer.spline.points.Length;
+                var samplesPerPoint = 1 / (1f - computer.spline.precision);
+                var sampleCount = samplesPerPoint * computer.spline.points.Length;
                 // With 10 samples per point, 4 points, 0.7 trimmed and resolution 1: ceil(28) + 1
                 // = 29. The extra one closes the last segment.
-                return Mathf.CeilToInt(pointCount * trimmedPercent * resolution) + 1;
+                return Mathf.CeilToInt(sampleCount * trimmedPercent * resolution) + 1;
             }
             set { }
         }
