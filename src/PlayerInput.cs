@@ -100,24 +100,24 @@ public class PlayerInput : MonoBehaviour
 		float brakeV = Mathf.Clamp01(-Inputs.throttle);
 		float throttle = 0;
 		float brake = 0;
-		float brakeSnt = 0.1f;
-		float throttleSnt = 0.1f;
+		float speedThreshold = 0.1f;
+		float inputThreshold = 0.1f;
 
 		// Above 0.1 forward speed, forward input drives and back input brakes. When slower, back
 		// input above 0.1 reverses, and forward input while rolling backwards brakes first.
-		if(target.speed > brakeSnt)
+		if(target.speed > speedThreshold)
 		{
 			throttle = accelV;
 			brake = brakeV;
 		}
-		else if(brakeV > throttleSnt)
+		else if(brakeV > inputThreshold)
 		{
 			throttle = -brakeV;
 			brake = 0f;
 		}
-		else if(accelV > throttleSnt)
+		else if(accelV > inputThreshold)
 		{
-			if(target.speed < -brakeSnt)
+			if(target.speed < -speedThreshold)
 			{
 				throttle = 0;
 				brake = accelV;
